@@ -38,8 +38,7 @@ public class WorkshopMapInfoTests
     [Fact]
     public void XmlLeavesIgnoredMembersOutAndKeepsItsVersion()
     {
-        var info = MapInFolder();
-        info.Version = 7;
+        var info = new WorkshopMapInfo("wide.png", "tall.png", "square.png", "Map", "map") { FolderPath = "maps/", Version = 7 };
         var serializer = new XmlSerializer(typeof(WorkshopMapInfo));
         var xml = new StringWriter();
         serializer.Serialize(xml, info);
