@@ -78,11 +78,11 @@ namespace RalraLia.Workshop.Assistent
                 // it is set, so the next access tries again.
                 if (!hasPreview2x1)
                 {
-                    byte[] spr = File.ReadAllBytes(GetPreviewPath(PreviewFile2x1));
+                    byte[] bytes = File.ReadAllBytes(GetPreviewPath(PreviewFile2x1));
                     // The 1x1 size is a placeholder; LoadImage resizes the texture to the decoded
                     // image.
                     Texture2D texture = new Texture2D(1, 1);
-                    texture.LoadImage(spr);
+                    texture.LoadImage(bytes);
                     texture.Apply();
                     // Compress(false) keeps the lower-quality, faster compression path; the sprite
                     // is built after it so it uses the final texture.
@@ -100,9 +100,9 @@ namespace RalraLia.Workshop.Assistent
             {
                 if (!hasPreview1x1)
                 {
-                    byte[] spr = File.ReadAllBytes(GetPreviewPath(PreviewFile1x1));
+                    byte[] bytes = File.ReadAllBytes(GetPreviewPath(PreviewFile1x1));
                     Texture2D texture = new Texture2D(1, 1);
-                    texture.LoadImage(spr);
+                    texture.LoadImage(bytes);
                     texture.Apply();
                     texture.Compress(false);
                     Preview1x1 = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one / 2f);
@@ -118,9 +118,9 @@ namespace RalraLia.Workshop.Assistent
             {
                 if (!hasPreview1x2)
                 {
-                    byte[] spr = File.ReadAllBytes(GetPreviewPath(PreviewFile1x2));
+                    byte[] bytes = File.ReadAllBytes(GetPreviewPath(PreviewFile1x2));
                     Texture2D texture = new Texture2D(1, 1);
-                    texture.LoadImage(spr);
+                    texture.LoadImage(bytes);
                     texture.Apply();
                     texture.Compress(false);
                     Preview1x2 = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one / 2f);
